@@ -770,7 +770,7 @@ public class GameMainScript : MonoBehaviour
 				return;
 			}
 
-			FlurryAndroid.logEvent("PLAYLEVEL_"+world+"-1", false);
+			FlurryAndroid.logEvent("PLAYLEVEL_"+world2+"-1", false);
 			StartCoroutine(FadeOutAndLoadLevel("World"+world2+"_Level1"));
 		} else {
 			FlurryAndroid.logEvent("PLAYLEVEL_"+world+"-"+(level+1), false);

@@ -103,6 +103,8 @@ public class MenuMain : MonoBehaviour
 		// later runs always take the else branch and read the stored value.
 		if (!PreviewLabs.PlayerPrefs.HasKey("buttonSize")) // app is launched for the first time, check screen size
 		{
+			// MenuMap restores the bought worlds while this is set.
+			PreviewLabs.PlayerPrefs.SetBool("gamestart", true);
 			// A width of exactly 960 still counts as SD and gets size 1; 961 and above get 0.6.
 			if (Screen.width <= 960) // SD Screens
 			{
