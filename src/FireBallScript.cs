@@ -27,7 +27,7 @@ public class FireBallScript : MonoBehaviour {
 	void Update () {
 		// After life seconds the fireball removes itself, e.g. 4 s at speed 6 travels 24 units.
 		if(Time.time - startTime < life) {
-			transform.Translate (Vector3.right * speed * dir * Time.deltaTime);
+			transform.Translate (Vector3.right * speed * dir * Time.deltaTime, Space.World);
 		}else{
 			Destroy(gameObject);
 		}

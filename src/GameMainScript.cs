@@ -584,6 +584,7 @@ public class GameMainScript : MonoBehaviour
 
 			if (firstLevel)
 			{
+				tutorialSprite.hidden = false;
 				StartCoroutine("ScaleTutorial", true);
 				// An empty label comes from the single-argument overload.
 				tutorialSprite.setSpriteImage( labelName );
@@ -901,10 +902,10 @@ public class GameMainScript : MonoBehaviour
 		// Smooth dampen the x and y positions
 		if (cameraFollowEnabled) {
 			// Both the current and the target position are clamped to the bounds before damping,
-			// so the camera never settles outside them. Note that the y range runs from upperLeft
-			// to lowerRight.
+			// so the camera never settles outside them. Note that the y range runs from lowerRight
+			// up to upperLeft.
 			transform.position = new Vector3(Mathf.SmoothDamp (Mathf.Clamp(transform.position.x, upperLeftRestrict.x, lowerRightRestrict.x), Mathf.Clamp(target.position.x, upperLeftRestrict.x, lowerRightRestrict.x), ref velocity.x, smoothTime),
-				Mathf.SmoothDamp (Mathf.Clamp(transform.position.y, upperLeftRestrict.y, lowerRightRestrict.y), Mathf.Clamp(target.position.y, upperLeftRestrict.y, lowerRightRestrict.y), ref velocity.y, smoothTime),
+				Mathf.SmoothDamp (Mathf.Clamp(transform.position.y, lowerRightRestrict.y, upperLeftRestrict.y), Mathf.Clamp(target.position.y, lowerRightRestrict.y, upperLeftRestrict.y), ref velocity.y, smoothTime),
 				transform.position.z);
 			// Zoom grows with the player's speed: size × (|vx|+|vy|) × 0.2, clamped to 1 to 1.6
 			// times the default. For example, a speed sum of 7 gives 1.4 times the default.

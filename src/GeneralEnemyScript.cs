@@ -70,7 +70,7 @@ public class GeneralEnemyScript : MonoBehaviour {
 			transform.position = new Vector3(walkMaxX, transform.position.y, transform.position.z);
 			TurnAround(); 
 			
-		}else if(Physics.Raycast(transform.position, dirLeft, out hit)) {
+		}else if(Physics.Raycast(transform.position, dirLeft, out hit) && hit.distance < hitDistanceSides) {
 			//check for collision on the left
 			if(hit.distance < hitDistanceSides && hit.collider.tag != "player1" && hit.collider.gameObject.tag != "physicsBox") {
 				// Pushes the enemy out by hitDistanceSides so the same wall does not turn it again

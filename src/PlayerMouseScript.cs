@@ -131,7 +131,8 @@ public class PlayerMouseScript : MonoBehaviour
 
 	public void EnemyBounce ()
 	{
-		rigidbody.velocity = new Vector3(rigidbody.velocity.x, bounceSpeed, rigidbody.velocity.z);
+		if (alive)
+			rigidbody.velocity = new Vector3(rigidbody.velocity.x, bounceSpeed, rigidbody.velocity.z);
 	}
 
 	public void EmitSmoke ()

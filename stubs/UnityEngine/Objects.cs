@@ -41,7 +41,8 @@ namespace UnityEngine
 						if (typeof(Object).IsAssignableFrom(f.FieldType) && f.GetValue(c) is Object v && map.TryGetValue(v, out Object n))
 							f.SetValue(c, n);
 			clone.transform.position = position;
-			clone.transform.rotation = rotation;
+			// A zero quaternion, as new Quaternion() gives, counts as no rotation.
+			clone.transform.rotation = rotation.w == 0 && rotation.x == 0 && rotation.y == 0 && rotation.z == 0 ? Quaternion.identity : rotation;
 			clone.SetActive(true);
 			Host.AwakeTree(clone);
 			return original is Component ? map[original] : clone;
