@@ -15,16 +15,7 @@ namespace UnityEngine
 		public float mass = 1f;
 		public bool isKinematic;
 
-		Vector3 Change(Vector3 v, ForceMode mode)
-		{
-			switch (mode)
-			{
-				case ForceMode.Force: return v / mass * Time.fixedDeltaTime;
-				case ForceMode.Acceleration: return v * Time.fixedDeltaTime;
-				case ForceMode.Impulse: return v / mass;
-				default: return v;
-			}
-		}
+		Vector3 Change(Vector3 v, ForceMode mode) => mode == ForceMode.Impulse ? v / mass : v / mass * Time.fixedDeltaTime;
 
 		public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
 		public void AddForce(Vector3 force, ForceMode mode) => velocity += Change(force, mode);
@@ -133,7 +124,6 @@ namespace UnityEngine
 	public class Camera : Component
 	{
 		public float orthographicSize = 5f;
-		public bool orthographic = true;
 		public float nearClipPlane = 0.3f;
 
 		/// <summary>The first camera tagged MainCamera.</summary>

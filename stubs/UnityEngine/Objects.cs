@@ -48,10 +48,6 @@ namespace UnityEngine
 			return original is Component ? map[original] : clone;
 		}
 
-		public static Object Instantiate(Object original) =>
-			Instantiate(original, ((original as Component)?.transform ?? ((GameObject)original).transform).position,
-				((original as Component)?.transform ?? ((GameObject)original).transform).rotation);
-
 		static GameObject Clone(GameObject source, Dictionary<Object, Object> map, Transform parent)
 		{
 			var go = new GameObject(source.name, false);
@@ -113,7 +109,6 @@ namespace UnityEngine
 
 		public bool activeSelf => selfActive;
 		public bool activeInHierarchy => selfActive && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-		public bool active { get => activeInHierarchy; set => SetActive(value); }
 		public void SetActive(bool value)
 		{
 			bool was = activeInHierarchy;
@@ -174,7 +169,6 @@ namespace UnityEngine
 
 		public Component GetComponent(Type type) => gameObject.GetComponent(type);
 		public T GetComponent<T>() where T : class => gameObject.GetComponent<T>();
-		public void SendMessage(string methodName, object value = null) => gameObject.SendMessage(methodName, value);
 
 		public Rigidbody rigidbody => gameObject.rigidbody;
 		public Collider collider => gameObject.collider;
@@ -213,9 +207,6 @@ namespace UnityEngine
 			parentTransform = value;
 			value?.children.Add(this);
 		}
-
-		public int childCount => children.Count;
-		public Transform GetChild(int index) => children[index];
 
 		public Vector3 position
 		{

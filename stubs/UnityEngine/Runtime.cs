@@ -81,11 +81,11 @@ namespace UnityEngine
 	}
 
 	public enum Space { World, Self }
-	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
-	public enum WrapMode { Default, Once, Loop, PingPong, ClampForever }
+	public enum ForceMode { Force, Impulse }
+	public enum WrapMode { Default, Once, Loop }
 	public enum PlayMode { StopSameLayer, StopAll }
 	public enum QueueMode { CompleteOthers, PlayNow }
-	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
+	public enum ScaleMode { StretchToFill }
 
 	[AttributeUsage(AttributeTargets.Field)]
 	public class HideInInspector : Attribute { }
