@@ -55,14 +55,21 @@ public static class Scenes
 
 	static UIToolkit Toolkit(string name) => Object(name, 0, 0).AddComponent<UIToolkit>();
 
-	static void Menu(string name)
+	/// <summary>The camera object with the level data and its audio, where each scene's script goes.</summary>
+	static GameObject MainCamera()
 	{
-		Object("TitleMusic", 0, 0).AddComponent<AudioSource>();
 		GameObject cam = Object("Main Camera", 0, 0);
 		cam.tag = "MainCamera";
 		cam.AddComponent<Camera>();
 		cam.AddComponent<AudioSource>();
 		cam.AddComponent<LevelData>();
+		return cam;
+	}
+
+	static void Menu(string name)
+	{
+		Object("TitleMusic", 0, 0).AddComponent<AudioSource>();
+		GameObject cam = MainCamera();
 		UIToolkit gui = Toolkit("guiToolkit"), hud = Toolkit("hudToolkit"), text = Toolkit("textToolkit");
 		if (name == "MenuMain")
 		{
@@ -92,12 +99,8 @@ public static class Scenes
 	{
 		Transform particle = Prefab("Particle");
 
-		GameObject cam = Object("Main Camera", 0, 2);
-		cam.tag = "MainCamera";
+		GameObject cam = MainCamera();
 		cam.transform.position = new Vector3(0, 2, -10);
-		cam.AddComponent<Camera>();
-		cam.AddComponent<AudioSource>();
-		cam.AddComponent<LevelData>();
 		GameMainScript main = cam.AddComponent<GameMainScript>();
 		main.world = world;
 		main.level = level;

@@ -15,7 +15,6 @@ public class LevelObjectTests
 	void Go() { Play.Start("World1_Level2"); P = Play.Find(Scenes.PlayerPath); M = P.GetComponent<PlayerMouseScript>(); }
 
 	static bool Dead => Host.events.Any(e => e.StartsWith("flurry: PLAYER_DEATH"));
-	static int Score => Play.Get<int>(Play.Main, "score");
 	static GameObject F(string path) => Play.Find(path);
 	static GeneralEnemyScript Enemy => F("Enemy").GetComponent<GeneralEnemyScript>();
 	static int Clones(string n) => UObj.FindObjectsOfType(typeof(Transform)).Count(t => t.name == n + "(Clone)");
@@ -280,7 +279,7 @@ public class LevelObjectTests
 		Assert.Equal(0.1f, Pos(e).y, 3);
 		Assert.Equal("walk", F("Enemy/model").animation.playing);
 		Hit(F("Enemy/HitArea"));
-		Assert.Equal((8f, 100), (M.rigidbody.velocity.y, Score));
+		Assert.Equal((8f, 100), (M.rigidbody.velocity.y, Play.Score));
 		Assert.False(e.alive);
 		Host.Run(2);
 		Assert.True(Pos(e).y < -5);
@@ -294,7 +293,7 @@ public class LevelObjectTests
 		Host.Run(0.5f);
 		Assert.InRange(Pos(bee).x, 33.5f, 34.5f);
 		Hit(C(bee, "Top"));
-		Assert.Equal((8f, 200), (M.rigidbody.velocity.y, Score));
+		Assert.Equal((8f, 200), (M.rigidbody.velocity.y, Play.Score));
 		Assert.False(bee.alive);
 		Host.Run(4.2f);
 		Assert.False(bee);
@@ -330,7 +329,7 @@ public class LevelObjectTests
 		var bee = Bee(40, 2);
 		foreach (var o in new[] { F("Enemy/HitArea"), F("Enemy/HitArea"), F("Enemy"), C(bee, "Top"), C(bee, "Top"), C(bee, "Sting") })
 			Hit(o);
-		Assert.Equal(200, Score);
+		Assert.Equal(200, Play.Score);
 		Assert.False(Dead);
 		var w = Walker(-20, -40, 0, 1);
 		Hit(w.gameObject);
@@ -631,7 +630,7 @@ public class LevelObjectTests
 		Hit(coin);
 		Host.Step();
 		Assert.False(coin);
-		Assert.Equal((1, 50), (Play.Get<int>(Play.Main, "coins"), Score));
+		Assert.Equal((1, 50), (Play.Get<int>(Play.Main, "coins"), Play.Score));
 		Assert.Equal(new Vector3(4, 1, 0), Pos(F("Particle(Clone)")));
 	}
 

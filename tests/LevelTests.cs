@@ -9,8 +9,6 @@ public class LevelTests
 	const string Sign = "TutorialScreens_jump.png";
 	static Vector3 Pos => Play.Player.transform.position;
 	static Vector3 Vel => Play.Player.rigidbody.velocity;
-	static int Score => Play.Get<int>(Play.Main, "score");
-	static int Count(string shown) => UI.visibleElements().Count(e => e.shown == shown);
 	static string Drawn(string texture) => GUI.drawn.First(d => d.texture.name == texture).rect.ToString();
 	static int Deaths => Host.events.Count(e => e.StartsWith("flurry: PLAYER_DEATH"));
 	static string LastLoad => Host.events.Last(e => e.StartsWith("load: "));
@@ -28,7 +26,7 @@ public class LevelTests
 		Assert.True(Play.Logged("flurry: START_LEVEL"));
 		foreach (string s in new[] { "Score: 0000000", "x 0", "Time: 0:00", "SpriteCoin.png", "BtnPause.png" })
 			Assert.True(Play.Shown(s), s);
-		Assert.Equal(3, Count("RecipeIcon_empty.png"));
+		Assert.Equal(3, Play.Count("RecipeIcon_empty.png"));
 		Assert.Equal((55, 160, 3), (Play.Main.maxCoins, Play.Main.parTime, Play.Get<int>(Play.Main, "maxRecipes")));
 		Assert.Equal("(20, 350, 120 x 120)", Drawn("btnLeft"));
 		Assert.Equal("(162, 350, 120 x 120)", Drawn("btnRight"));
@@ -47,7 +45,7 @@ public class LevelTests
 		Play.Load("World1_Level2");
 		Assert.True(Play.Shown("Score: 0001200"));
 		Assert.Equal(688, Play.Frame("RecipeIcon.png").x);
-		Assert.Equal(2, Count("RecipeIcon_empty.png"));
+		Assert.Equal(2, Play.Count("RecipeIcon_empty.png"));
 		Assert.Equal("(12, 402, 72 x 72)", Drawn("btnLeft"));
 		Assert.Equal("(97, 402, 72 x 72)", Drawn("btnRight"));
 		Assert.Equal("(719, 402, 72 x 72)", Drawn("btnUp"));
@@ -265,8 +263,8 @@ public class LevelTests
 		foreach (string s in new[] { "bg_plate.png", "btn_nextlevel_up.png", "0:02", "(2:40)", "1 / 55" })
 			Assert.True(Play.Shown(s), s);
 		Assert.False(Play.Shown("BtnPause.png") || Play.Shown("x 1"));
-		Assert.Equal(1, Count("StarSprite_full.png"));
-		Assert.Equal(50 + 100 + 500, Score);
+		Assert.Equal(1, Play.Count("StarSprite_full.png"));
+		Assert.Equal(50 + 100 + 500, Play.Score);
 		Assert.Equal((2, 1), (P.GetInt("1-2_time"), P.GetInt("1-2_coins")));
 	}
 
@@ -277,12 +275,12 @@ public class LevelTests
 		for (int i = 0; i < 55; i++) Play.Main.CollectCoin();
 		for (int i = 0; i < 3; i++) Play.Main.CollectRecipe(i);
 		Do("wait 1.1", "hit LevelEnd", "wait 6");
-		Assert.Equal(3, Count("StarSprite_full.png"));
-		Assert.Equal(3, Count("RecipeIcon.png"));
+		Assert.Equal(3, Play.Count("StarSprite_full.png"));
+		Assert.Equal(3, Play.Count("RecipeIcon.png"));
 		Assert.True(Play.Shown("55 / 55"));
 		Assert.True(P.GetBool("1-2_recipe1") && P.GetBool("1-2_recipe2") && P.GetBool("1-2_recipe3"));
 		int score = 55 * 50 + 3 * 200 + 100 + 3 * 500;
-		Assert.Equal(score, Score);
+		Assert.Equal(score, Play.Score);
 		Do("tap PauseMenuMenu.png");
 		Assert.Equal((score, 55, 3), (P.GetInt("totalscore"), P.GetInt("totalcoins"), P.GetInt("totalrecipes")));
 	}
@@ -297,11 +295,11 @@ public class LevelTests
 		Play.Main.GetComponent<LevelData>().map1_levels[1] = new Level(1, "1-2", 55, 2, 3);
 		Do("wait 3.1", "hit LevelEnd");
 		for (int i = 0; i < 300 && !Play.Shown("bg_plate.png"); i++) Host.Step();
-		Assert.Equal(2, Count("StarSprite_full.png"));
+		Assert.Equal(2, Play.Count("StarSprite_full.png"));
 		Do("wait 5");
 		Assert.True(Play.Shown("0:03"));
-		Assert.Equal(2, Count("StarSprite_full.png"));
-		Assert.Equal(100, Score);
+		Assert.Equal(2, Play.Count("StarSprite_full.png"));
+		Assert.Equal(100, Play.Score);
 		Assert.Equal((1, 55), (P.GetInt("1-2_time"), P.GetInt("1-2_coins")));
 	}
 

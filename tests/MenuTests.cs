@@ -6,10 +6,7 @@ using P = PreviewLabs.PlayerPrefs;
 
 public abstract class MenuBase
 {
-	protected static bool Shown(string n) => Play.Shown(n);
-	protected static int Count(string n) => UI.visibleElements().Count(e => e.shown == n);
 	protected static float Alpha(string n) => UI.visibleElements().Last(e => e.shown == n).alpha;
-	protected static bool Logged(string e) => Play.Logged(e);
 	protected static void Tap(string n, string wait = "0.5") { Play.Do("tap " + n); Play.Do("wait " + wait); }
 	protected static void Title() { Play.Start("MenuMain"); Play.Do("wait 3.5"); }
 	protected static void Map(Action arrange = null) { Play.Fresh(); arrange?.Invoke(); Play.Load("MenuMap"); Play.Do("wait 1.6"); }
@@ -41,7 +38,7 @@ public class MenuMainTests : MenuBase
 	{
 		Play.Start("MenuMain");
 		Play.Do("wait 0.1");
-		Assert.True(Logged("flurry: START_MAINMENU"));
+		Assert.True(Play.Logged("flurry: START_MAINMENU"));
 		Assert.True(Alpha("title.png") < 0.5f && Play.Frame("title.png").width < 40);
 		Assert.Equal(0, Alpha("btn_play_up.png"));
 		Play.Do("wait 1.5");
@@ -51,9 +48,9 @@ public class MenuMainTests : MenuBase
 		Assert.Equal(368, Play.Frame("btn_play_up.png").x);
 		foreach (string b in new[] { "title", "btn_play_up", "btn_options_up", "btn_credits_up", "btn_intro_up", "facebook", "twitter" })
 			Assert.Equal(1, Alpha(b + ".png"));
-		Assert.False(Logged("quit"));
+		Assert.False(Play.Logged("quit"));
 		Play.Do("key escape");
-		Assert.True(Logged("flurry: APP_QUIT") && Logged("quit"));
+		Assert.True(Play.Logged("flurry: APP_QUIT") && Play.Logged("quit"));
 	}
 
 	[Fact]
@@ -66,9 +63,9 @@ public class MenuMainTests : MenuBase
 		Assert.Contains(GUI.drawn, d => d.texture.name == "loadIcon");
 		Assert.Single(Play.Find("Main Camera").audio.oneShots);
 		Play.Do("wait 0.5");
-		Assert.True(Logged("flurry: OPEN_MAP"));
+		Assert.True(Play.Logged("flurry: OPEN_MAP"));
 		Assert.Equal("MenuMap", Application.loadedLevelName);
-		Assert.True(Shown("level_1_open.png"));
+		Assert.True(Play.Shown("level_1_open.png"));
 	}
 
 	[Fact]
@@ -76,18 +73,18 @@ public class MenuMainTests : MenuBase
 	{
 		Title();
 		Tap("btn_options_up.png");
-		Assert.True(Logged("flurry: SHOW_OPTIONS") && Shown("bg_plate.png") && Shown("btn_large_down.png"));
+		Assert.True(Play.Logged("flurry: SHOW_OPTIONS") && Play.Shown("bg_plate.png") && Play.Shown("btn_large_down.png"));
 		Slide(0, 0.25f);
 		Assert.Equal(0.25f, Music, 3);
 		Slide(1, 0.75f);
 		Tap("btn_small_up.png");
-		Assert.True(Logged("flurry: CONTROLS_SMALL") && Shown("btn_small_down.png") && Shown("btn_large_up.png"));
+		Assert.True(Play.Logged("flurry: CONTROLS_SMALL") && Play.Shown("btn_small_down.png") && Play.Shown("btn_large_up.png"));
 		// its lower edge: with 64 px placeholder art the close button's touch area covers its middle
 		Touch("btn_medium_up.png", 0.5f, 0.95f);
-		Assert.True(Logged("flurry: CONTROLS_MEDIUM") && Shown("btn_medium_down.png") && Shown("btn_small_up.png"));
-		Assert.False(Logged("flurry: CLOSE_MENU"));
+		Assert.True(Play.Logged("flurry: CONTROLS_MEDIUM") && Play.Shown("btn_medium_down.png") && Play.Shown("btn_small_up.png"));
+		Assert.False(Play.Logged("flurry: CLOSE_MENU"));
 		Tap("btn_close_up.png");
-		Assert.False(Shown("slider.png") || Shown("bg_plate.png"));
+		Assert.False(Play.Shown("slider.png") || Play.Shown("bg_plate.png"));
 		Restart();
 		Assert.Equal(0.8f, P.GetFloat("buttonSize"));
 		Assert.Equal(0.25f, P.GetFloat("settingsVolumeMusic"), 3);
@@ -96,7 +93,7 @@ public class MenuMainTests : MenuBase
 		Assert.Equal(0.25f, P.GetFloat("settingsVolumeMusic"), 3);
 		Play.Do("wait 3.5");
 		Tap("btn_options_up.png");
-		Assert.True(Shown("btn_medium_down.png") && Shown("btn_large_up.png"));
+		Assert.True(Play.Shown("btn_medium_down.png") && Play.Shown("btn_large_up.png"));
 	}
 
 	[Fact]
@@ -109,11 +106,11 @@ public class MenuMainTests : MenuBase
 		Tap("btn_small_up.png");
 		Play.Do("key escape");
 		Play.Do("wait 0.5");
-		Assert.False(Logged("quit") || Logged("flurry: CLOSE_MENU") || Shown("bg_plate.png") || Shown("slider.png"));
+		Assert.False(Play.Logged("quit") || Play.Logged("flurry: CLOSE_MENU") || Play.Shown("bg_plate.png") || Play.Shown("slider.png"));
 		Assert.Equal(1f, P.GetFloat("buttonSize"));
 		Assert.False(P.HasKey("settingsVolumeMusic") || P.HasKey("settingsVolumeSound"));
 		Play.Do("key escape");
-		Assert.True(Logged("quit"));
+		Assert.True(Play.Logged("quit"));
 	}
 
 	[Fact]
@@ -139,7 +136,7 @@ public class MenuMainTests : MenuBase
 		Assert.False(P.HasKey("gamestart"));
 		Play.Do("wait 3.5");
 		Tap("btn_options_up.png");
-		Assert.True(Shown("btn_small_down.png") && Shown("btn_large_up.png"));
+		Assert.True(Play.Shown("btn_small_down.png") && Play.Shown("btn_large_up.png"));
 	}
 
 	[Fact]
@@ -147,17 +144,17 @@ public class MenuMainTests : MenuBase
 	{
 		Title();
 		Tap("btn_credits_up.png");
-		Assert.True(Logged("flurry: SHOW_CREDITS") && Shown("bg_plate_credits.png"));
+		Assert.True(Play.Logged("flurry: SHOW_CREDITS") && Play.Shown("bg_plate_credits.png"));
 		Tap("facebook.png");
 		Assert.DoesNotContain(Host.events, e => e.StartsWith("url:"));
 		Tap("btn_close_up.png");
-		Assert.False(Shown("bg_plate_credits.png") || Shown("btn_close_up.png"));
+		Assert.False(Play.Shown("bg_plate_credits.png") || Play.Shown("btn_close_up.png"));
 		Tap("btn_credits_up.png");
 		Play.Do("key escape");
 		Play.Do("wait 0.5");
-		Assert.False(Shown("bg_plate_credits.png") || Logged("quit"));
+		Assert.False(Play.Shown("bg_plate_credits.png") || Play.Logged("quit"));
 		Tap("facebook.png");
-		Assert.True(Logged("url: http://www.facebook.com/Caltazo"));
+		Assert.True(Play.Logged("url: http://www.facebook.com/Caltazo"));
 	}
 
 	[Fact]
@@ -169,7 +166,7 @@ public class MenuMainTests : MenuBase
 		Tap("btn_intro_up.png");
 		Assert.Equal(new[] { "flurry: OPEN_FACEBOOK", "url: http://www.facebook.com/Caltazo", "flurry: OPEN_TWITTER",
 			"url: http://www.twitter.com/CaltazoLtd", "flurry: OPEN_INTRO", "url: http://www.youtube.com/watch?v=L_hxnl5_PUw" }, Host.events.Skip(1));
-		Assert.False(Shown("moregames.png"));
+		Assert.False(Play.Shown("moregames.png"));
 	}
 
 	[Fact]
@@ -183,13 +180,13 @@ public class MenuMainTests : MenuBase
 				PreloaderScript.SelectedStore = s;
 				Title();
 				Tap("moregames.png");
-				Assert.True(Logged("flurry: MOREGAMES_" + s.ToUpper()));
-				Assert.Equal(s == "Amazon", Logged("url: http://www.solnotix.example/xpromo/?game=caltazogearsoffur&store=amazon"));
-				Assert.Equal(s == "NOOK", Logged("java: com.solnotix.moregames.MoreGames.showMoreGamesPage"));
+				Assert.True(Play.Logged("flurry: MOREGAMES_" + s.ToUpper()));
+				Assert.Equal(s == "Amazon", Play.Logged("url: http://www.solnotix.example/xpromo/?game=caltazogearsoffur&store=amazon"));
+				Assert.Equal(s == "NOOK", Play.Logged("java: com.solnotix.moregames.MoreGames.showMoreGamesPage"));
 				Tap("btn_play_up.png", "2");
 				Tap("btn_right_up.png");
-				Assert.False(Shown("buy_world.png"));
-				Assert.True(Shown("level_1_closed.png"));
+				Assert.False(Play.Shown("buy_world.png"));
+				Assert.True(Play.Shown("level_1_closed.png"));
 			}
 		}
 		finally { PreloaderScript.SelectedStore = store; }
@@ -202,28 +199,28 @@ public class MenuMapTests : MenuBase
 	public void LevelsOpenOnceTheLevelBeforeHasATime()
 	{
 		Map(() => { P.SetInt("1-1_time", 80); P.SetInt("1-2_time", 99); });
-		for (int l = 1; l <= 6; l++) Assert.True(Shown($"level_{l}_{(l <= 3 ? "open" : "closed")}.png"));
+		for (int l = 1; l <= 6; l++) Assert.True(Play.Shown($"level_{l}_{(l <= 3 ? "open" : "closed")}.png"));
 		Tap("level_4_closed.png");
-		Assert.False(Logged("flurry: OPEN_MENU") || Shown("bg_plate.png"));
+		Assert.False(Play.Logged("flurry: OPEN_MENU") || Play.Shown("bg_plate.png"));
 	}
 
 	[Fact]
 	public void ArrowsAndSwipesChangeTheWorldAndSaveIt()
 	{
 		Map();
-		Assert.False(Shown("btn_left_up.png"));
+		Assert.False(Play.Shown("btn_left_up.png"));
 		Tap("btn_right_up.png");
 		Assert.Equal(375, X("bg_map2.png"));
 		Assert.Equal(2, P.GetInt("selectedWorld"));
-		Assert.True(Shown("btn_left_up.png") && !Shown("btn_right_up.png") && !Shown("level_1_open.png"));
+		Assert.True(Play.Shown("btn_left_up.png") && !Play.Shown("btn_right_up.png") && !Play.Shown("level_1_open.png"));
 		Play.Do("swipe left");
 		Play.Do("wait 0.5");
-		Assert.False(Logged("flurry: SWIPE_TO_RIGHT"));
+		Assert.False(Play.Logged("flurry: SWIPE_TO_RIGHT"));
 		Play.Do("swipe right");
 		Play.Do("wait 0.5");
 		Assert.Equal(375, X("bg_map1.png"));
 		Assert.Equal(1, P.GetInt("selectedWorld"));
-		Assert.True(Logged("flurry: SWIPE_TO_LEFT") && Shown("level_1_open.png"));
+		Assert.True(Play.Logged("flurry: SWIPE_TO_LEFT") && Play.Shown("level_1_open.png"));
 		Tap("level_1_open.png");
 		Play.Do("swipe left");
 		Play.Do("wait 0.5");
@@ -232,7 +229,7 @@ public class MenuMapTests : MenuBase
 		Play.Do("swipe left");
 		Play.Do("wait 0.5");
 		Tap("btn_left_up.png");
-		Assert.True(Logged("flurry: SWIPE_TO_RIGHT") && Logged("flurry: MAPS_TO_LEFT"));
+		Assert.True(Play.Logged("flurry: SWIPE_TO_RIGHT") && Play.Logged("flurry: MAPS_TO_LEFT"));
 		Assert.Equal(375, X("bg_map1.png"));
 		Assert.Equal(1, P.GetInt("selectedWorld"));
 	}
@@ -247,18 +244,18 @@ public class MenuMapTests : MenuBase
 			for (int r = 1; r <= 3; r++) P.SetBool("1-1_recipe" + r, true);
 		});
 		Tap("level_1_open.png");
-		foreach (string s in new[] { "1-1: Control Room Tutorial", "1:05", "(1:30)", "15 / 15" }) Assert.True(Shown(s), s);
-		Assert.Equal(3, Count("StarSprite_full.png"));
-		Assert.Equal(3, Count("RecipeIcon.png"));
-		Assert.False(Shown("level_1_open.png"));
+		foreach (string s in new[] { "1-1: Control Room Tutorial", "1:05", "(1:30)", "15 / 15" }) Assert.True(Play.Shown(s), s);
+		Assert.Equal(3, Play.Count("StarSprite_full.png"));
+		Assert.Equal(3, Play.Count("RecipeIcon.png"));
+		Assert.False(Play.Shown("level_1_open.png"));
 		Tap("btn_close_up.png");
-		Assert.False(Shown("bg_plate.png") || Shown("1:05") || Shown("StarSprite_full.png"));
-		Assert.True(Shown("level_1_open.png"));
+		Assert.False(Play.Shown("bg_plate.png") || Play.Shown("1:05") || Play.Shown("StarSprite_full.png"));
+		Assert.True(Play.Shown("level_1_open.png"));
 		Tap("level_1_open.png");
 		Play.Do("key escape");
 		Play.Do("wait 2");
-		Assert.False(Shown("bg_plate.png") || Logged("load: MenuMain"));
-		Assert.True(Shown("level_1_open.png"));
+		Assert.False(Play.Shown("bg_plate.png") || Play.Logged("load: MenuMain"));
+		Assert.True(Play.Shown("level_1_open.png"));
 	}
 
 	[Fact]
@@ -266,16 +263,16 @@ public class MenuMapTests : MenuBase
 	{
 		Map(() => { P.SetInt("1-1_time", 90); P.SetInt("1-1_coins", 14); P.SetBool("1-1_recipe1", true); });
 		Tap("level_1_open.png");
-		Assert.True(Shown("1:30") && Shown("14 / 15"));
-		Assert.Equal(1, Count("StarSprite_full.png"));
+		Assert.True(Play.Shown("1:30") && Play.Shown("14 / 15"));
+		Assert.Equal(1, Play.Count("StarSprite_full.png"));
 		Assert.Equal(304, Play.Frame("StarSprite_full.png").x);
-		Assert.Equal(1, Count("RecipeIcon.png"));
+		Assert.Equal(1, Play.Count("RecipeIcon.png"));
 		Assert.Equal(304, Play.Frame("RecipeIcon.png").x);
 		Tap("btn_close_up.png");
 		Tap("level_2_open.png");
-		Assert.True(Shown("1-2: Cheese Ahead!") && Shown("-") && Shown("(2:40)") && Shown("0 / 55"));
-		Assert.Equal(3, Count("StarSprite_empty.png"));
-		Assert.Equal(3, Count("RecipeIcon_empty.png"));
+		Assert.True(Play.Shown("1-2: Cheese Ahead!") && Play.Shown("-") && Play.Shown("(2:40)") && Play.Shown("0 / 55"));
+		Assert.Equal(3, Play.Count("StarSprite_empty.png"));
+		Assert.Equal(3, Play.Count("RecipeIcon_empty.png"));
 	}
 
 	[Fact]
@@ -285,10 +282,10 @@ public class MenuMapTests : MenuBase
 		Tap("level_2_open.png");
 		Tap("btn_play_up.png", "0.1");
 		Tap("btn_close_up.png", "1");
-		Assert.False(Logged("flurry: CLOSE_MENU"));
+		Assert.False(Play.Logged("flurry: CLOSE_MENU"));
 		Assert.Equal("MenuMap", Application.loadedLevelName);
 		Play.Do("wait 0.5");
-		Assert.True(Logged("flurry: PLAYLEVEL_1-2"));
+		Assert.True(Play.Logged("flurry: PLAYLEVEL_1-2"));
 		Assert.Equal("World1_Level2", Application.loadedLevelName);
 	}
 
@@ -297,12 +294,12 @@ public class MenuMapTests : MenuBase
 	{
 		Map();
 		Tap("btn_right_up.png");
-		Assert.True(Shown("buy_world.png"));
-		Assert.False(Shown("level_1_open.png") || Shown("level_1_closed.png"));
+		Assert.True(Play.Shown("buy_world.png"));
+		Assert.False(Play.Shown("level_1_open.png") || Play.Shown("level_1_closed.png"));
 		Tap("buy_world.png");
-		Assert.True(Logged("flurry: BUY_WORLD") && Logged("flurry: CAN_BUY") && Logged("flurry: PURCHASE_ERROR"));
-		Assert.True(Shown("PurchaseErrorLabel.png") && Shown("buy_world.png"));
-		Assert.False(Shown("loading_label_000.png"));
+		Assert.True(Play.Logged("flurry: BUY_WORLD") && Play.Logged("flurry: CAN_BUY") && Play.Logged("flurry: PURCHASE_ERROR"));
+		Assert.True(Play.Shown("PurchaseErrorLabel.png") && Play.Shown("buy_world.png"));
+		Assert.False(Play.Shown("loading_label_000.png"));
 	}
 
 	[Fact]
@@ -311,26 +308,26 @@ public class MenuMapTests : MenuBase
 		void Locked(string kind)
 		{
 			Restart();
-			Assert.True(Shown("buy_world.png") && Logged("flurry: PURCHASE_" + kind));
-			Assert.False(P.HasKey("w2") || Shown("level_1_closed.png") || Shown("level_1_open.png"));
+			Assert.True(Play.Shown("buy_world.png") && Play.Logged("flurry: PURCHASE_" + kind));
+			Assert.False(P.HasKey("w2") || Play.Shown("level_1_closed.png") || Play.Shown("level_1_open.png"));
 		}
 		Play.Start("MenuMain");
 		Tap("btn_play_up.png", "2");
 		Assert.False(P.GetBool("gamestart"));
 		Tap("btn_right_up.png");
 		IABAndroidManager.purchaseSucceededEvent("other_item");
-		Assert.True(Shown("buy_world.png"));
+		Assert.True(Play.Shown("buy_world.png"));
 		IABAndroidManager.purchaseSucceededEvent("cheezia_w2");
 		Restart();
-		Assert.True(Logged("flurry: PURCHASE_OK") && P.HasKey("w2") && Shown("level_1_closed.png"));
-		Assert.False(Shown("buy_world.png"));
+		Assert.True(Play.Logged("flurry: PURCHASE_OK") && P.HasKey("w2") && Play.Shown("level_1_closed.png"));
+		Assert.False(Play.Shown("buy_world.png"));
 		Tap("level_1_closed.png");
-		Assert.False(Shown("bg_plate.png"));
+		Assert.False(Play.Shown("bg_plate.png"));
 		IABAndroidManager.purchaseCancelledEvent("cheezia_w2");
 		Locked("CANCELLED");
 		P.SetInt("1-6_time", 100);
 		IABAndroidManager.purchaseSucceededEvent("cheezia_w2");
-		Assert.True(Shown("level_1_open.png") && Shown("level_2_closed.png"));
+		Assert.True(Play.Shown("level_1_open.png") && Play.Shown("level_2_closed.png"));
 		IABAndroidManager.purchaseRefundedEvent("cheezia_w2");
 		Locked("REFUND");
 	}
@@ -341,8 +338,8 @@ public class MenuMapTests : MenuBase
 		Map(() => P.SetInt("selectedWorld", 2));
 		Tap("btn_back_up.png", "0.1");
 		Tap("btn_left_up.png", "1.5");
-		Assert.False(Logged("flurry: MAPS_TO_LEFT"));
-		Assert.True(Logged("flurry: OPEN_MAINMENU"));
+		Assert.False(Play.Logged("flurry: MAPS_TO_LEFT"));
+		Assert.True(Play.Logged("flurry: OPEN_MAINMENU"));
 		Assert.Equal("MenuMain", Application.loadedLevelName);
 		Assert.Equal(1, P.GetInt("selectedWorld"));
 		Tap("btn_play_up.png", "2");

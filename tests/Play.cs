@@ -43,6 +43,7 @@ public static class Play
 	public static void Do(string command) => Program.Run(command.Split(' '));
 
 	public static bool Shown(string name) => UI.visibleElements().Any(e => e.shown == name);
+	public static int Count(string name) => UI.visibleElements().Count(e => e.shown == name);
 	public static Rect Frame(string name) => UI.visibleElements().Last(e => e.shown == name).frame;
 
 	public static GameObject Find(string path) => GameObject.Find(path);
@@ -50,6 +51,8 @@ public static class Play
 	public static GameMainScript Main => GameObject.Find("Main Camera").GetComponent<GameMainScript>();
 
 	public static bool Logged(string eventLine) => Host.events.Contains(eventLine);
+	/// <summary>The level's score, which GameMainScript keeps in a static field.</summary>
+	public static int Score => Get<int>(Main, "score");
 
 	/// <summary>A private field of a script, for what the screen does not show.</summary>
 	public static T Get<T>(object target, string field) =>
