@@ -120,7 +120,7 @@ public static class Scenes
 
 		GameObject player = Box("PlayerMouseCharacter", 0, 0.5f, true, Object("PlayerWithCameraAndLight", 0, 0).transform);
 		player.tag = "player1";
-		player.AddComponent<Rigidbody>();
+		player.AddComponent<Rigidbody>().mass = 0.1f;	// the mass that a spring's and a fan's push count on
 		PlayerMouseScript mouse = player.AddComponent<PlayerMouseScript>();
 		mouse.mainScript = main;
 		mouse.smokeParticle = particle;

@@ -4,7 +4,8 @@ using System.Collections;
 /// <summary>
 /// The player character. GameMainScript passes the touch buttons in through the static flags each
 /// frame; movement goes through the Rigidbody, with this script's own gravity, since the body
-/// itself only moves by its velocity.
+/// itself only moves by its velocity. What pushes (springs, fans, belts) add to the body's velocity
+/// stays with him; on the ground their sideways part dies away.
 /// </summary>
 public class PlayerMouseScript : MonoBehaviour
 {
@@ -37,11 +38,13 @@ public class PlayerMouseScript : MonoBehaviour
 	public float walkOffSpeed = 4.0f;
 	public float groundDistance = 0.6f;	// ray length from the centre that still counts as standing
 	public float wallDistance = 0.6f;	// ray length from the centre that still counts as touching a wall
+	public float groundFriction = 10.0f;	// how fast a pushed sideways speed dies away on the ground, per second
 
 	private bool alive = true;
 	private bool finished;
 	private bool walkingOff;
 	private float horizontalLockUntil;
+	private float ownSpeed;	// the sideways speed that the buttons, a dash or a wall jump gave
 
 	void FixedUpdate ()
 	{
@@ -52,15 +55,20 @@ public class PlayerMouseScript : MonoBehaviour
 		RaycastHit hit;
 		bool grounded = Solid(Vector3.down, groundDistance, out hit) && velocity.y <= 0;
 
+		float pushed = velocity.x - ownSpeed;
+		if (grounded)
+			pushed *= Mathf.Max(1 - groundFriction * Time.deltaTime, 0);
+
 		// A dash or a wall jump holds its sideways speed for a moment.
 		if (Time.time >= horizontalLockUntil) {
 			if (leftPressed)
-				velocity.x = -moveSpeed;
+				ownSpeed = -moveSpeed;
 			else if (rightPressed)
-				velocity.x = moveSpeed;
+				ownSpeed = moveSpeed;
 			else
-				velocity.x = 0;
+				ownSpeed = 0;
 		}
+		velocity.x = ownSpeed + pushed;
 
 		if (grounded) {
 			velocity.y = 0;
@@ -76,7 +84,8 @@ public class PlayerMouseScript : MonoBehaviour
 				// Jump up and away from the wall beside the player.
 				float away = Solid(Vector3.left, wallDistance, out hit) ? 1 : Solid(Vector3.right, wallDistance, out hit) ? -1 : 0;
 				if (away != 0) {
-					velocity = new Vector3(away * wallJumpSpeed, jumpSpeed, velocity.z);
+					ownSpeed = away * wallJumpSpeed;
+					velocity = new Vector3(ownSpeed, jumpSpeed, velocity.z);
 					horizontalLockUntil = Time.time + 0.2f;
 					wallJumpAvailable = false;
 				}
@@ -113,10 +122,12 @@ public class PlayerMouseScript : MonoBehaviour
 
 	void Dash (int direction)
 	{
-		if (!alive || finished)
+		// Taps while paused start no dash.
+		if (!alive || finished || mainScript.gamePaused)
 			return;
 
-		rigidbody.velocity = new Vector3(direction * dashSpeed, rigidbody.velocity.y, rigidbody.velocity.z);
+		ownSpeed = direction * dashSpeed;
+		rigidbody.velocity = new Vector3(ownSpeed, rigidbody.velocity.y, rigidbody.velocity.z);
 		horizontalLockUntil = Time.time + dashDuration;
 		StopCoroutine("EndDash");
 		StartCoroutine("EndDash");
@@ -157,6 +168,7 @@ public class PlayerMouseScript : MonoBehaviour
 		alive = false;
 		mainScript.KillPlayerFlurry();
 		rigidbody.velocity = Vector3.zero;
+		ownSpeed = 0;
 		mainScript.StopCameraFollow();
 		StartCoroutine(Respawn(delay));
 	}

@@ -147,8 +147,27 @@ public class LevelObjectTests
 		Add<TextureOffsetScript>(Obj("belt", x, 0, cv), Re);
 		foreach (string n in new[] { "wheelLeft", "wheelRight" })
 			Add<RotationScript>(Obj(n, x, 0, cv)).selectedAxis = RotationScript.RotationAxis.Zaxis;
-		if (hitArea) Add<ConveyorHitAreaScript>(Box("HitArea", x, 0, true, r));
+		if (hitArea) Add<ConveyorHitAreaScript>(Touching(Box("HitArea", x, -0.5f, true, r), 4, 1));
 		return r;
+	}
+
+	/// <summary>The box gets that size and, each physics step while it overlaps the player, the
+	/// contact, as the engine reports it.</summary>
+	static GameObject Touching(GameObject box, float width, float height)
+	{
+		box.collider.size = new Vector3(width, height, 1);
+		box.AddComponent<Contacts>().player = F(Scenes.PlayerPath);
+		return box;
+	}
+
+	class Contacts : MonoBehaviour
+	{
+		public GameObject player;
+		void FixedUpdate()
+		{
+			Vector3 d = player.transform.position - transform.position, reach = (collider.size + player.collider.size) / 2;
+			if (Mathf.Abs(d.x) <= reach.x && Mathf.Abs(d.y) <= reach.y) Host.Contact(player, gameObject, "Stay");
+		}
 	}
 
 	[Fact]
@@ -525,39 +544,57 @@ public class LevelObjectTests
 	[Fact]
 	public void Job25_PushersBounceLiftAndConvey()
 	{
-		var spring = Obj("Spring", 100, 0);
+		var spring = Obj("Spring", 60, 0);
 		spring.AddComponent<Animation>();
-		var pad = Box("Pad", 100, 0, true, spring);
-		Add<BouncePlatformScript>(pad, Au).upForce = 12;
-		var flowerBase = Obj("FlowerBase", 102, 0);
-		var flower = Obj("flower", 102, 0, flowerBase);
+		var pad = Box("Pad", 60, 0, true, spring);
+		Add<BouncePlatformScript>(pad, Au);
+		var flowerBase = Obj("FlowerBase", 70, 0);
+		var flower = Obj("flower", 70, 0, flowerBase);
 		flower.AddComponent<Animation>();
-		var head = Box("Head", 102, 0, true, flowerBase);
+		var head = Box("Head", 70, 0, true, flowerBase);
 		Add<FlowerHitBounce>(head, Au);
-		var fan = Box("Fan", 104, 0);
-		Add<FanScript>(fan);
-		var conv = Conveyor(106, 1);
+		Add<FanScript>(Touching(Box("Fan", 80, 2), 1, 4));
+		var conv = Conveyor(100, 1);
 		Host.Run(1);
 		var belt = C(conv, "conveyor/belt");
 		Assert.Equal(100, belt.GetComponent<TextureOffsetScript>().speedX);
 		Assert.True(Off(belt).x > 0);
 		Assert.Equal(100, C(conv, "conveyor/wheelLeft").transform.eulerAngles.z, 0);
 		Assert.Equal(100, C(conv, "conveyor/wheelRight").transform.eulerAngles.z, 0);
-		Hit(C(conv, "HitArea"), "Stay");
-		Assert.Equal(0.02f, M.rigidbody.velocity.x, 4);
 
-		M.rigidbody.velocity = Vector3.zero;
+		At(99, 0.5f);
+		Host.Run(2);
+		Assert.True(Pos(P).x > 100);
+		Play.Do("touch 80 410 1");
+		Assert.True(Pos(P).x < 96);
+		At(99, 0.5f);
+		Host.Run(1);
+		At(104, 0.5f);
+		Host.Run(0.5f);
+		Assert.Equal(Pos(P).x, Watch(1, () => Pos(P).x)[0].hi, 2);
+
+		At(60, 1);
 		Hit(pad);
-		Assert.Equal(12, M.rigidbody.velocity.y);
+		Assert.True(Watch(1.5f, () => Pos(P).y)[0].hi > 2.5f);
 		Assert.Equal(1, Clones("Particle"));
 		Assert.Equal(("SprinBounce", WrapMode.Once), (spring.animation.playing, spring.animation.wrapMode));
 		Assert.True(pad.audio.isPlaying);
+		Until(() => Pos(P).y <= 1);
+		spring.transform.rotation = Quaternion.Euler(0, 0, -30);
+		Hit(pad);
+		Host.Run(0.1f);
+		Until(() => Pos(P).y == 0.5f);
+		Host.Run(0.5f);
+		Assert.True(Pos(P).x > 65);
 		Hit(head);
 		Assert.Equal("FlowerBounce", flower.animation.playing);
 		Assert.True(head.audio.isPlaying);
-		M.rigidbody.velocity = Vector3.zero;
-		for (int i = 0; i < 100; i++) Hit(fan, "Stay");
-		Assert.InRange(M.rigidbody.velocity.y, 6, 6.1f);
+
+		At(80, 0.5f);
+		Assert.True(Watch(2, () => Pos(P).y)[0].hi > 3);
+		Play.Do("touch 222 410 0.5");
+		Until(() => Pos(P).y == 0.5f);
+		Assert.True(Pos(P).x > 81);
 	}
 
 	[Fact]
@@ -574,8 +611,9 @@ public class LevelObjectTests
 			Assert.Equal(260, C(c, "conveyor/wheelRight").transform.eulerAngles.z, 0);
 		}
 		Assert.True(Off(C(a, "conveyor/belt")).x < 0);
-		Hit(C(a, "HitArea"), "Stay");
-		Assert.Equal(-0.02f, M.rigidbody.velocity.x, 4);
+		At(107, 0.5f);
+		Host.Run(2);
+		Assert.True(Pos(P).x < 106);
 	}
 
 	[Fact]

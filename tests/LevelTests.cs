@@ -176,6 +176,16 @@ public class LevelTests
 	}
 
 	[Fact]
+	public void TapsWhilePausedStartNoDash()
+	{
+		Play.Start("World1_Level2");
+		Do("tap BtnPause.png", "touch 222 410 0", "touch 222 410 0");
+		Assert.False(Play.Player.currentlyDashing);
+		Do("tap BtnResume.png", "wait 0.5");
+		Assert.Equal(0, Pos.x);
+	}
+
+	[Fact]
 	public void PauseScreenLeavesWithStatsSaved_AndAnEarlyAppPauseIsIgnored()
 	{
 		void Leave(string scene, params string[] commands)

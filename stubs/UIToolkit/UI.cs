@@ -215,7 +215,7 @@ public static class Easing
 }
 
 public enum UIxAnchor { LEFT, RIGHT }
-public enum UIyAnchor { TOP, BOTTOM }
+public enum UIyAnchor { TOP }
 
 /// <summary>Fractions of the screen as coordinates of this system (y negative downwards).</summary>
 public static class UIRelative

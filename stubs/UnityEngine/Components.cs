@@ -67,7 +67,6 @@ namespace UnityEngine
 		public Collider collider;
 		public GameObject gameObject => collider.gameObject;
 		public Transform transform => collider.transform;
-		public Rigidbody rigidbody => collider.attachedRigidbody;
 	}
 
 	public struct RaycastHit
@@ -76,7 +75,6 @@ namespace UnityEngine
 		public Vector3 point;
 		public Vector3 normal;
 		public Collider collider;
-		public Transform transform => collider.transform;
 	}
 
 	public static class Physics
@@ -144,7 +142,6 @@ namespace UnityEngine
 	public class AudioSource : Component
 	{
 		public float volume = 1f;
-		public AudioClip clip;
 		public bool isPlaying { get; private set; }
 		/// <summary>Each one-shot played, with its volume.</summary>
 		public readonly List<(AudioClip clip, float volume)> oneShots = new List<(AudioClip, float)>();
@@ -194,22 +191,20 @@ namespace UnityEngine
 		public WrapMode wrapMode;
 	}
 
-	/// <summary>Keeps its states by name and which clip plays; a queued clip follows the playing one.</summary>
+	/// <summary>Keeps its states by name and which clip plays.</summary>
 	public class Animation : Component
 	{
 		public WrapMode wrapMode;
 		Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 		public string playing;
-		public string queued;
 
 		public AnimationState this[string name] => states.TryGetValue(name, out var s) ? s : states[name] = new AnimationState();
-		public bool Play(string animation, PlayMode mode = PlayMode.StopSameLayer) { playing = animation; queued = null; return true; }
+		public bool Play(string animation, PlayMode mode = PlayMode.StopSameLayer) { playing = animation; return true; }
 		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue)
 		{
-			if (queue == QueueMode.PlayNow || playing == null) playing = animation; else queued = animation;
+			if (queue == QueueMode.PlayNow || playing == null) playing = animation;
 			return this[animation];
 		}
-		public bool IsPlaying(string name) => playing == name;
 		internal override Object CloneShallow()
 		{
 			var a = (Animation)base.CloneShallow();

@@ -8,8 +8,6 @@ namespace UnityEngine
 	{
 		public float x, y;
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
-		public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
-		public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
 		public override string ToString() => $"({x:0.00}, {y:0.00})";
 	}
 
@@ -137,8 +135,6 @@ namespace UnityEngine
 			Vector3 c = Vector3.Cross(f, t);
 			return Normalize(new Quaternion(c.x, c.y, c.z, 1 + d));
 		}
-
-		public override string ToString() => eulerAngles.ToString();
 	}
 
 	public static class Mathf
@@ -149,7 +145,6 @@ namespace UnityEngine
 		public static float Max(float a, float b) => Math.Max(a, b);
 		public static int FloorToInt(float f) => (int)Math.Floor(f);
 		public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
-		public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
 		public static float Clamp01(float v) => Clamp(v, 0f, 1f);
 
 		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
@@ -205,6 +200,5 @@ namespace UnityEngine
 		public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 		public Color(float r, float g, float b) : this(r, g, b, 1f) { }
 		public static Color white => new Color(1, 1, 1, 1);
-		public override string ToString() => $"RGBA({r:0.00}, {g:0.00}, {b:0.00}, {a:0.00})";
 	}
 }
