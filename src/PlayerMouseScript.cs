@@ -57,7 +57,7 @@ public class PlayerMouseScript : MonoBehaviour
 
 		float pushed = velocity.x - ownSpeed;
 		if (grounded)
-			pushed *= Mathf.Max(1 - groundFriction * Time.deltaTime, 0);
+			pushed *= 1 - groundFriction * Time.deltaTime;
 
 		// A dash or a wall jump holds its sideways speed for a moment.
 		if (Time.time >= horizontalLockUntil) {
