@@ -19,7 +19,7 @@ public class BombKiwiInstantiator : MonoBehaviour {
     IEnumerator DropBomb() {
         while(true) {
 			audio.Play();
-			tempBomb = Instantiate(bomb, new Vector3(transform.position.x, transform.position.y, 0), new Quaternion()) as Transform;
+			tempBomb = Instantiate(bomb, new Vector3(transform.position.x, transform.position.y, 0), Quaternion.identity) as Transform;
 			// The bomb prefab must carry GeneralEnemyScript, otherwise this throws and the loop
 			// ends.
 			tempBomb.GetComponent<GeneralEnemyScript>().walkDirection = bombDirection;

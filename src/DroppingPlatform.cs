@@ -41,15 +41,17 @@ public class DroppingPlatform : MonoBehaviour {
 		spriteScript.animating = false;
 		
 		spriteScript.StopAnimation();
+		blockFalling = false;
 	}
 	
 	void OnCollisionEnter(Collision otherObject)
 	{
-		if(otherObject.gameObject.tag == "player1")
+		// A landing while a drop sequence runs starts no other one.
+		if(otherObject.gameObject.tag == "player1" && !blockFalling)
 		{
+			blockFalling = true;
 			spriteScript.framesPerSecond = Random.Range(4f, 7f);
 			
-			// Each new landing starts another drop sequence without stopping the earlier ones.
 			StartCoroutine(DropBox());
 		}
 	}

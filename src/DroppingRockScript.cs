@@ -6,7 +6,7 @@ using UnityEngine;
 public class DroppingRockScript : MonoBehaviour {
 	void OnCollisionEnter(Collision collision)
 	{
-		if(Mathf.Abs(rigidbody.velocity.x + rigidbody.velocity.y) > 2.5f && !audio.isPlaying)
+		if(rigidbody.velocity.magnitude > 2.5f && !audio.isPlaying)
 		{
 			audio.Play();
 		}

@@ -36,7 +36,7 @@ public class FireballMachine : MonoBehaviour
 			fireBreathing.particleEmitter.Emit();
 			// Spawned at z = 0 whatever the machine's depth. The prefab must carry FireBallScript,
 			// or the next line throws.
-			tempFireball = Instantiate(fireBallPrefab, new Vector3(transform.position.x, transform.position.y, 0.0f), new Quaternion()) as Transform;
+			tempFireball = Instantiate(fireBallPrefab, new Vector3(transform.position.x, transform.position.y, 0.0f), Quaternion.identity) as Transform;
 			tempFireball.GetComponent<FireBallScript>().InitFireball(shootDir, fireballSpeed, fireballLife);
 			
 			yield return new WaitForSeconds(timeBetweenFireballs);

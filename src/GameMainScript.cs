@@ -213,8 +213,8 @@ public class GameMainScript : MonoBehaviour
 
 	/// <summary>
 	/// Start order matters. loadSettings must run before the button rects are built, because they
-	/// use controlsScale. The HUD recipe sprites must exist before saved recipes are replayed
-	/// through CollectRecipe.
+	/// use controlsScale. The HUD recipe sprites must exist before saved recipes light their
+	/// icons.
 	/// </summary>
 	void  Start (){
 		score = 0;
@@ -419,15 +419,20 @@ public class GameMainScript : MonoBehaviour
 			recipeSprite.position = new Vector3( timeText.position.x + recipeSprite.width * i, recipeSprite.position.y, recipeSprite.position.z );
 			recipeSpritesArr.Add( recipeSprite );
 		}
-		// Saved recipes are replayed through CollectRecipe. That gives 200 points each, raises
-		// recipes and sets the collected flags, so earlier collections count again in this run's
-		// score and totals.
-		if( savedPlayerLevelRecipe1 )
-			CollectRecipe(0);
-		if( savedPlayerLevelRecipe2 )
-			CollectRecipe(1);
-		if( savedPlayerLevelRecipe3 )
-			CollectRecipe(2);
+		// Saved recipes light their icon and set their collected flag, with no points and no
+		// count, so earlier collections do not count again in this run's score and totals.
+		if( savedPlayerLevelRecipe1 ) {
+			(recipeSpritesArr[0] as UISprite).setSpriteImage("RecipeIcon.png");
+			recipe1Collected = true;
+		}
+		if( savedPlayerLevelRecipe2 ) {
+			(recipeSpritesArr[1] as UISprite).setSpriteImage("RecipeIcon.png");
+			recipe2Collected = true;
+		}
+		if( savedPlayerLevelRecipe3 ) {
+			(recipeSpritesArr[2] as UISprite).setSpriteImage("RecipeIcon.png");
+			recipe3Collected = true;
+		}
 
 
 		btnPause = UIButton.create(buttonToolkit, "BtnPause.png", "BtnPause_toggle.png", 0, 20 );
@@ -877,10 +882,10 @@ public class GameMainScript : MonoBehaviour
 	void  Update (){
 		// Back key on Android: the first press pauses, a second press leaves to the map.
 		if (Input.GetKeyDown (KeyCode.Escape)) {
-			// Pause the scene, or leave to the map when already paused.
+			// Pause the scene, or leave to the map when already paused and not already leaving.
 			if (!gamePaused)
 				PauseGame (emptyBtn);
-			else
+			else if (!fadeOut)
 				LoadMap (emptyBtn);
 		}
 		
@@ -960,7 +965,7 @@ public class GameMainScript : MonoBehaviour
 
 			// Check if the touch ended while pressing the up button
 			// If so then the player's wall jump ability is now active
-			if( (touch.fingerId == jumpTouchID && touch.phase == TouchPhase.Ended) || touch.phase == TouchPhase.Canceled )
+			if( touch.fingerId == jumpTouchID && (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled) )
 			{
 				PlayerMouseScript.wallJumpAvailable = true;
 			}

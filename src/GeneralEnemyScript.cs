@@ -185,9 +185,7 @@ public class GeneralEnemyScript : MonoBehaviour {
 		
 		while(true) {
 			
-			deathCounter = deathCounter + Time.fixedDeltaTime;
-			// Counts by fixed delta although it yields once per frame, so the 4 s limit follows
-			// frame count rather than real time.
+			deathCounter = deathCounter + Time.deltaTime;
 			if(deathCounter>4.0f) {
 				Destroy(gameObject);
 			}

@@ -16,7 +16,7 @@ public class KiwiWalkScript : MonoBehaviour {
 		//get screen values
 		screenLeftAsWorld = cam.ScreenToWorldPoint (new Vector3 (0, 0, cam.nearClipPlane));
 		// Taken 20% past the right edge so the creature walks fully off screen before wrapping.
-		screenRightAsWorld = cam.ScreenToWorldPoint (new Vector3 (Screen.width * 1.2f, cam.nearClipPlane));
+		screenRightAsWorld = cam.ScreenToWorldPoint (new Vector3 (Screen.width * 1.2f, 0, cam.nearClipPlane));
 		
 		//animation
 		Transform animationTransform;

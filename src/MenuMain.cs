@@ -74,6 +74,7 @@ public class MenuMain : MonoBehaviour
 	float settingsButtonSize = 1f;
 		
 	int currentMenu = 0; // 0: title screen, 1: options, 2: credits
+	bool menuHiding = false; // the options panel is sliding out
 	
 	Rect loadIconRect;
 	public Texture loadIcon;
@@ -301,7 +302,7 @@ public class MenuMain : MonoBehaviour
 		soundTextPositionOpen = new Vector3(musicSliderPositionOpen.x + musicSlider.width*1.4f, musicTextPositionOpen.y, musicTextPositionOpen.z);
 		soundText.position = soundTextPositionOpen;
 		soundSliderPositionOpen = new Vector3(soundTextPositionOpen.x + soundText.size.x*1.2f, soundTextPositionOpen.y + Screen.height, soundTextPositionOpen.z);
-		soundSliderPositionClosed = new Vector3(menuPositionOpenTop.x + soundText.size.x*1.2f, soundTextPositionOpen.y, soundTextPositionOpen.z);
+		soundSliderPositionClosed = new Vector3(soundTextPositionOpen.x + soundText.size.x*1.2f, soundTextPositionOpen.y, soundTextPositionOpen.z);
 		
 		
 		buttonText = EmbossFont.addTextInstance("Controls size", 0, 0, 1f, 1);
@@ -610,6 +611,10 @@ public class MenuMain : MonoBehaviour
 	
 	void HideMenu()
 	{
+		// Once is enough: a second slide-out would move the texts down twice.
+		if (menuHiding)
+			return;
+		menuHiding = true;
 		// The black overlay fades over 0.5s but the plate's 0.25s animation hides it on
 		// completion, so the overlay disappears before its fade ends.
 		UIAnimation bgFadeAni = bgBlack.alphaTo(0.5f, 0f, Easing.Linear.easeIn);
@@ -655,6 +660,7 @@ public class MenuMain : MonoBehaviour
 			btnControlsLarge.hidden = true;
 			
 			currentMenu = 0;
+			menuHiding = false;
 		};
 	}
 	

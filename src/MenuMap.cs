@@ -639,7 +639,7 @@ public class MenuMap : MonoBehaviour {
 			if(currentWorld == 1 || (currentWorld > 1 && PlayerPrefs.HasKey((currentWorld-1)+"-"+levels.getLevelCount(currentWorld-1)+"_time"))){
 				levelsUnlocked[0] = true;
 			}
-			for(int i = 1; i <= levelsUnlocked.Length; ++i){
+			for(int i = 1; i < levelsUnlocked.Length; ++i){
 				if(PlayerPrefs.HasKey(currentWorld+"-"+i+"_time")){
 					levelsUnlocked[i] = true;
 				}

@@ -24,7 +24,7 @@ public class PlatformScript : MonoBehaviour
 	{
 		if (collider.isTrigger == false)
 		{
-			if (character.position.y < transform.position.y)
+			if (!character || character.position.y < transform.position.y)
 			{
 				collider.isTrigger = true;
 			}

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Linq;
 
 public class PressScript : MonoBehaviour {
 
@@ -62,7 +63,9 @@ public class PressScript : MonoBehaviour {
 		
 		
 		//angajar o bala na cabeca do player quando o slider esta em baixo
-		if(Physics.Raycast (transform.position, -Vector3.up, out hitDown)) {
+		// The rays look past the player, so one under or on the press does not hide what it closes on.
+		hitDown = Physics.RaycastAll (transform.position, -Vector3.up).Where(h => h.collider.gameObject.tag != "player1").OrderBy(h => h.distance).FirstOrDefault();
+		if(hitDown.collider != null) {
 			
 			// Solid non-player geometry within 2 units below means the press is about to close.
 			if(hitDown.collider.isTrigger == false && hitDown.collider.gameObject.tag != "player1") {
@@ -84,7 +87,8 @@ public class PressScript : MonoBehaviour {
 		}
 		
 		//angajar o bala na cabeca do main2 quando o slider esta em baixo
-		if(Physics.Raycast (transform.position, Vector3.up, out hitUp)) {
+		hitUp = Physics.RaycastAll (transform.position, Vector3.up).Where(h => h.collider.gameObject.tag != "player1").OrderBy(h => h.distance).FirstOrDefault();
+		if(hitUp.collider != null) {
 			
 			if(hitUp.collider.isTrigger == false && hitUp.collider.gameObject.tag != "player1") {
 				if(hitUp.distance < 2) {

@@ -19,8 +19,7 @@ public class RollingLogScript : MonoBehaviour {
 		if(other.gameObject.tag == "player1")
 		{
 			mouse = other.gameObject.transform;
-			orginalPos = other.gameObject.transform;
-			logPos = other.gameObject.transform;
+			logPos = transform;
 			print("osuu osuu!");
 			Vector3 desiredPosition;
 			desiredPosition= logPos.transform.position;

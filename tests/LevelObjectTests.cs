@@ -176,7 +176,7 @@ public class LevelObjectTests
 		foreach (Action hazard in new Action[] {
 			() => Hit(F("Spikes")),
 			() => { Fireballs(40); Host.Run(0.6f); Hit(F("Fireball(Clone)")); },
-			() => { var p = Press(40); Until(() => Pos(p).y < 1.5f); Hit(p.gameObject, "Stay"); },
+			() => { var p = Press(0); Until(() => Pos(p).y < 1.5f); Hit(p.gameObject, "Stay"); },
 			() => { var z = C(Stomper(50), "DeathZoneDown"); Host.Contact(C(z.transform.parent, "StomperObject"), z, "Stay"); Hit(z, "Stay"); },
 			() => Hit(C(Bee(40, 2), "Sting")),
 			() => Hit(F("Enemy")),
@@ -302,7 +302,7 @@ public class LevelObjectTests
 		Assert.False(e.alive);
 		Host.Run(2);
 		Assert.True(Pos(e).y < -5);
-		Host.Run(1.5f);
+		Host.Run(2.1f);
 		Assert.False(e);
 
 		var bee = Bee(40, 2);
@@ -482,14 +482,20 @@ public class LevelObjectTests
 		Host.Run(0.6f);
 		Assert.True(sprite.animating);
 		Assert.Equal(3, Pos(g).y);
+		Hit(g);
 		Host.Run(1.2f);
 		Assert.False(rb.isKinematic);
 		Assert.True(Pos(g).y < 2.8f);
-		Host.Run(20);
+		Host.Run(1);
+		Hit(g);
+		Host.Run(19);
 		Assert.True(rb.isKinematic);
 		Assert.Equal(new Vector3(80, 3, 0), Pos(g));
 		Assert.False(sprite.animating);
 		Assert.Equal("(0.00, 0.00)", Off(g).ToString());
+		Hit(g);
+		Host.Run(3);
+		Assert.True(sprite.animating && !rb.isKinematic);
 	}
 
 	[Fact]
@@ -511,6 +517,13 @@ public class LevelObjectTests
 		At(80, 2);
 		Host.Step();
 		Assert.True(ledge.collider.isTrigger);
+		var crate = Box("Crate", 80, 3.6f);
+		Host.Contact(crate, ledge, "Enter");
+		Assert.False(ledge.collider.isTrigger);
+		UObj.Destroy(crate);
+		Host.Step();
+		Host.Step();
+		Assert.True(ledge.collider.isTrigger);
 		At(84, 3.6f);
 		Hit(jump);
 		Assert.False(jump.collider.isTrigger);
@@ -525,10 +538,16 @@ public class LevelObjectTests
 	{
 		var log = Box("RollingLog", 0, 0.5f, true);
 		log.transform.position = new Vector3(0, 0.5f, 1);
-		Add<RollingLogScript>(log);
+		var spot = Obj("PastTheLog", 6, 2).transform;
+		Add<RollingLogScript>(log).orginalPos = spot;
 		Hit(log, "Stay");
 		Assert.Equal(0.4f, Pos(P).y, 4);
 		Assert.Equal(0.7f, Pos(P).z, 4);
+		log.transform.position = new Vector3(0, 3, 1);
+		Hit(log, "Stay");
+		Assert.Equal(0.4f, Pos(P).y, 4);
+		Hit(log, "Exit");
+		Assert.Equal(new Vector3(6, 2, 0), Pos(P));
 		var prop = Obj("Prop", 95, 5);
 		var p = Add<Prop>(prop, Rb);
 		var roll = Add<Rolling>(prop);

@@ -43,7 +43,7 @@ public class LevelTests
 		P.SetFloat("settingsVolumeMusic", 0.3f);
 		P.SetFloat("settingsVolumeSound", 0.7f);
 		Play.Load("World1_Level2");
-		Assert.True(Play.Shown("Score: 0001200"));
+		Assert.True(Play.Shown("Score: 0001000"));
 		Assert.Equal(688, Play.Frame("RecipeIcon.png").x);
 		Assert.Equal(2, Play.Count("RecipeIcon_empty.png"));
 		Assert.Equal("(12, 402, 72 x 72)", Drawn("btnLeft"));
@@ -199,7 +199,7 @@ public class LevelTests
 		}
 		Leave("World1_Level2", "tap BtnPause.png", "tap PauseMenuRestart.png");
 		Leave("MenuMap", "pause", "tap PauseMenuMenu.png");
-		Leave("MenuMap", "key escape", "key escape");
+		Leave("MenuMap", "key escape", "key escape", "key escape");
 
 		Play.Fresh();
 		Host.LoadScene("World1_Level2");

@@ -104,11 +104,16 @@ public class MenuMainTests : MenuBase
 		Slide(0, 0.25f);
 		Slide(1, 0.75f);
 		Tap("btn_small_up.png");
+		Rect music = Play.Frame("Music");
+		Play.Do("key escape");
 		Play.Do("key escape");
 		Play.Do("wait 0.5");
 		Assert.False(Play.Logged("quit") || Play.Logged("flurry: CLOSE_MENU") || Play.Shown("bg_plate.png") || Play.Shown("slider.png"));
 		Assert.Equal(1f, P.GetFloat("buttonSize"));
 		Assert.False(P.HasKey("settingsVolumeMusic") || P.HasKey("settingsVolumeSound"));
+		Tap("btn_options_up.png");
+		Assert.Equal(music, Play.Frame("Music"));
+		Tap("btn_close_up.png");
 		Play.Do("key escape");
 		Assert.True(Play.Logged("quit"));
 	}

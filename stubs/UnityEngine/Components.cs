@@ -79,13 +79,19 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		/// <summary>The nearest enabled box of an active object that the ray meets; boxes that hold
-		/// the origin are left out.</summary>
+		/// <summary>The nearest box that the ray meets within maxDistance, as RaycastAll finds them.</summary>
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity)
 		{
-			hitInfo = default;
+			hitInfo = RaycastAll(origin, direction).Where(h => h.distance <= maxDistance).OrderBy(h => h.distance).FirstOrDefault();
+			return hitInfo.collider != null;
+		}
+
+		/// <summary>Every enabled box of an active object that the ray meets, in no set order; boxes
+		/// that hold the origin are left out.</summary>
+		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction)
+		{
+			var hits = new List<RaycastHit>();
 			Vector3 d = direction.normalized;
-			float best = maxDistance;
 			foreach (Collider c in Object.FindObjectsOfType(typeof(Collider)))
 			{
 				if (!c.enabled) continue;
@@ -106,16 +112,15 @@ namespace UnityEngine
 					far = Math.Min(far, t2);
 					missed = near > far;
 				}
-				if (missed || near < 0 || near > best) continue;
-				best = near;
+				if (missed || near < 0) continue;
 				float s = axis == 0 ? -Math.Sign(d.x) : axis == 1 ? -Math.Sign(d.y) : -Math.Sign(d.z);
-				hitInfo = new RaycastHit
+				hits.Add(new RaycastHit
 				{
 					distance = near, point = origin + d * near, collider = c,
 					normal = new Vector3(axis == 0 ? s : 0, axis == 1 ? s : 0, axis == 2 ? s : 0)
-				};
+				});
 			}
-			return hitInfo.collider != null;
+			return hits.ToArray();
 		}
 	}
 
