@@ -199,7 +199,7 @@ public class LevelTests
 		}
 		Leave("World1_Level2", "tap BtnPause.png", "tap PauseMenuRestart.png");
 		Leave("MenuMap", "pause", "tap PauseMenuMenu.png");
-		Leave("MenuMap", "key escape", "key escape", "key escape");
+		Leave("MenuMap", "key escape", "key escape");
 
 		Play.Fresh();
 		Host.LoadScene("World1_Level2");
