@@ -63,8 +63,7 @@ public class PressScript : MonoBehaviour {
 		
 		
 		//angajar o bala na cabeca do player quando o slider esta em baixo
-		// The rays look past the player, so one under or on the press does not hide what it closes on.
-		hitDown = Physics.RaycastAll (transform.position, -Vector3.up).Where(h => h.collider.gameObject.tag != "player1").OrderBy(h => h.distance).FirstOrDefault();
+		hitDown = NearestPastPlayer(-Vector3.up);
 		if(hitDown.collider != null) {
 			
 			// Solid non-player geometry within 2 units below means the press is about to close.
@@ -87,7 +86,7 @@ public class PressScript : MonoBehaviour {
 		}
 		
 		//angajar o bala na cabeca do main2 quando o slider esta em baixo
-		hitUp = Physics.RaycastAll (transform.position, Vector3.up).Where(h => h.collider.gameObject.tag != "player1").OrderBy(h => h.distance).FirstOrDefault();
+		hitUp = NearestPastPlayer(Vector3.up);
 		if(hitUp.collider != null) {
 			
 			if(hitUp.collider.isTrigger == false && hitUp.collider.gameObject.tag != "player1") {
@@ -130,6 +129,12 @@ public class PressScript : MonoBehaviour {
 			}
 		}
 		
+	}
+	
+	// The nearest hit along the ray that is not the player, so one under or on the press does not
+	// hide what it closes on. No hit has a null collider.
+	RaycastHit NearestPastPlayer(Vector3 direction) {
+		return Physics.RaycastAll(transform.position, direction).Where(h => h.collider.gameObject.tag != "player1").OrderBy(h => h.distance).FirstOrDefault();
 	}
 	
 	IEnumerator EnablePress() {
