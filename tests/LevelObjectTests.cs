@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using UObj = UnityEngine.Object;
 
-/// <summary>Jobs 21 to 30: level objects, built as a level holds them, in World1_Level2.</summary>
+/// <summary>Level objects, built as a level holds them, in World1_Level2.</summary>
 public class LevelObjectTests
 {
 	GameObject P;
@@ -171,7 +171,7 @@ public class LevelObjectTests
 	}
 
 	[Fact]
-	public void Job21_HazardsKillAMortalPlayer()
+	public void HazardsKillAMortalPlayer()
 	{
 		foreach (Action hazard in new Action[] {
 			() => Hit(F("Spikes")),
@@ -290,7 +290,7 @@ public class LevelObjectTests
 	}
 
 	[Fact]
-	public void Job22_EnemiesWalkAndAreStompedBeesFlyWhenNear()
+	public void EnemiesWalkAndAreStompedBeesFlyWhenNear()
 	{
 		var e = Enemy;
 		Host.Run(0.3f);
@@ -359,7 +359,7 @@ public class LevelObjectTests
 	}
 
 	[Fact]
-	public void Job23_SpawnersDropLogsRocksBombsAndBoxes()
+	public void SpawnersDropLogsRocksBombsAndBoxes()
 	{
 		var logs = Add<FallingLogInstantiator>(Obj("LogDrop", 60, 8), Au);
 		(logs.log, logs.particles, logs.spawnInterval) = (Body("Log"), Fx, 1);
@@ -426,7 +426,7 @@ public class LevelObjectTests
 	}
 
 	[Fact]
-	public void Job24_PlatformsMoveSwingSpinAndCarryThePlayer()
+	public void PlatformsMoveSwingSpinAndCarryThePlayer()
 	{
 		Transform Beam(float x0, float y0, float x1, float y1)
 		{
@@ -561,7 +561,7 @@ public class LevelObjectTests
 	}
 
 	[Fact]
-	public void Job25_PushersBounceLiftAndConvey()
+	public void PushersBounceLiftAndConvey()
 	{
 		var spring = Obj("Spring", 60, 0);
 		spring.AddComponent<Animation>();
@@ -636,7 +636,7 @@ public class LevelObjectTests
 	}
 
 	[Fact]
-	public void Job26_BlockBreaksOnLeavingRockOnDash()
+	public void BlockBreaksOnLeavingRockOnDash()
 	{
 		var block = Box("Block", 20, 3, true);
 		var area = Box("BlockHit", 20, 2.5f, false, block);
@@ -661,7 +661,7 @@ public class LevelObjectTests
 	}
 
 	[Fact]
-	public void Job27_CheckpointLightsUpAndIsTheRespawnPoint()
+	public void CheckpointLightsUpAndIsTheRespawnPoint()
 	{
 		var cp = F("Checkpoint");
 		var light = F("Checkpoint/checkLight").renderer;
@@ -678,7 +678,7 @@ public class LevelObjectTests
 	}
 
 	[Fact]
-	public void Job28_CoinsSpinAndATouchCollectsThem()
+	public void CoinsSpinAndATouchCollectsThem()
 	{
 		var coin = F("Coin");
 		float z = coin.transform.eulerAngles.z;
@@ -692,7 +692,7 @@ public class LevelObjectTests
 	}
 
 	[Fact]
-	public void Job29_AnimatorsScrollDriftWalkShakeAndDrift()
+	public void AnimatorsScrollDriftWalkShakeAndDrift()
 	{
 		var strip = Obj("Strip", 0, 20);
 		Add<TextureOffsetScript>(strip, Re).speedX = 0.1f;
@@ -791,7 +791,7 @@ public class LevelObjectTests
 	}
 
 	[Fact]
-	public void Job30_ScoreCounterFollowsTheHeroAndAClickExplodes()
+	public void ScoreCounterFollowsTheHeroAndAClickExplodes()
 	{
 		var hero = Obj("Hero", 5, 0);
 		var text = Add<GUIText>(Obj("ScoreText", 0, 0));

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using P = PreviewLabs.PlayerPrefs;
 
-/// <summary>Jobs 12 to 20: a level (GameMainScript with PlayerMouseScript).</summary>
+/// <summary>A level (GameMainScript with PlayerMouseScript).</summary>
 public class LevelTests
 {
 	const string Sign = "TutorialScreens_jump.png";
