@@ -300,7 +300,7 @@ public class GameMainScript : MonoBehaviour
 		hBoxRestart.positionCenter();
 		hBoxRestart.zIndex = 5;
 		
-		UISprite tryAgainstLabel = buttonToolkit.addSprite("TryAgainLabel.png", 0, 0);
+		UISprite tryAgainLabel = buttonToolkit.addSprite("TryAgainLabel.png", 0, 0);
 
 		btnMenu = UIButton.create( buttonToolkit, "PauseMenuMenu.png", "PauseMenuMenu_hover.png", 0, 0 );
 		btnMenu.highlightedTouchOffsets = new UIEdgeOffsets(10, 10, 10, 10);
@@ -327,9 +327,8 @@ public class GameMainScript : MonoBehaviour
 		finalTimeText.setColorForAllLetters( greenTextColor );
 		finalTimeText.depth = 0;
 
-		string parstring = string.Empty;
 		// Par time as m:ss. For example, 75 becomes "1:15" and 65 becomes "1:05".
-		parstring = parTime / 60 + ":";
+		string parstring = parTime / 60 + ":";
 		int secs = parTime % 60;
 		if (secs < 10) {
 			parstring = parstring + "0" + secs;
@@ -355,11 +354,11 @@ public class GameMainScript : MonoBehaviour
 		hBoxRestart.addTextInstanceChild( textTimeTarget );
 		hBoxRestart.addTextInstanceChild( textCoinsTitle );
 		hBoxRestart.addTextInstanceChild( finalCoinsText );
-		hBoxRestart.addChild( new UISprite[] { tryAgainstLabel, btnMenu, btnRestart, btnNextLevel } );
+		hBoxRestart.addChild( new UISprite[] { tryAgainLabel, btnMenu, btnRestart, btnNextLevel } );
 
-		tryAgainstLabel.localPosition = new Vector3(hBoxRestart.width * 0.5f - tryAgainstLabel.width * 0.5f, tryAgainstLabel.position.y - tryAgainstLabel.height * 1.1f, 0);
+		tryAgainLabel.localPosition = new Vector3(hBoxRestart.width * 0.5f - tryAgainLabel.width * 0.5f, tryAgainLabel.position.y - tryAgainLabel.height * 1.1f, 0);
 
-		textRecipesTitle.localPosition = new Vector3( textRecipesTitle.localPosition.x + hBoxRestart.width * 0.5f - textRecipesTitle.size.x * 0.5f, tryAgainstLabel.localPosition.y - textRecipesTitle.size.y * 1.8f, textRecipesTitle.position.z );
+		textRecipesTitle.localPosition = new Vector3( textRecipesTitle.localPosition.x + hBoxRestart.width * 0.5f - textRecipesTitle.size.x * 0.5f, tryAgainLabel.localPosition.y - textRecipesTitle.size.y * 1.8f, textRecipesTitle.position.z );
 
 		textTimeTitle.localPosition = new Vector3( textTimeTitle.localPosition.x + hBoxRestart.width * 0.15f - textTimeTitle.size.x * 0.5f, textRecipesTitle.localPosition.y, textTimeTitle.position.z );
 		finalTimeText.localPosition = new Vector3( textTimeTitle.localPosition.x - finalTimeText.size.x * 0.4f, textTimeTitle.localPosition.y - finalTimeText.size.y, finalTimeText.position.z );
@@ -381,11 +380,11 @@ public class GameMainScript : MonoBehaviour
 		}
 
 		for (int i = 0; i < 3; i++) {
-			var recipeSprite1 = buttonToolkit.addSprite ("RecipeIcon_empty.png", 0, 0, 0) as UISprite;
-			recipeEndSpritesArr.Add (recipeSprite1);
+			var recipeEndSprite = buttonToolkit.addSprite ("RecipeIcon_empty.png", 0, 0, 0);
+			recipeEndSpritesArr.Add (recipeEndSprite);
 			
-			hBoxRestart.addChild (new UISprite[]{recipeSprite1});
-			recipeSprite1.localPosition = new Vector3( hBoxRestart.width * 0.5f - recipeSprite1.width * 1.5f + recipeSprite1.width * i, textRecipesTitle.localPosition.y - recipeSprite1.height * 0.85f, 0 );
+			hBoxRestart.addChild (new UISprite[]{recipeEndSprite});
+			recipeEndSprite.localPosition = new Vector3( hBoxRestart.width * 0.5f - recipeEndSprite.width * 1.5f + recipeEndSprite.width * i, textRecipesTitle.localPosition.y - recipeEndSprite.height * 0.85f, 0 );
 		}
 
 		btnMenu.localPosition = new Vector3( hBoxRestart.width * 0.5f - btnMenu.width * 2, -hBoxRestart.height + btnMenu.height * 0.65f, 0 );
@@ -668,15 +667,14 @@ public class GameMainScript : MonoBehaviour
 				}
 
 				// add time
-				string timeString = string.Empty;
-				timeString = currentTimeCount/60 + ":";
+				string timeString = currentTimeCount/60 + ":";
 				int secs = currentTimeCount%60;
 				if (secs < 10) {
 					timeString = timeString + "0" + secs;
 				} else {
 					timeString = timeString + secs;
 				}
-				finalTimeText.text = timeString + string.Empty;
+				finalTimeText.text = timeString;
 				// z is set one lower each step, apparently so the changed text draws in front.
 				finalTimeText.localPosition = new Vector3(finalTimePosition.x, finalTimePosition.y, finalTimePosition.z -1);
 			}
@@ -765,19 +763,18 @@ public class GameMainScript : MonoBehaviour
 		// Check if player is on the last level.
 		if (level == levels.getLevelCount(world)){
 			// Move to the next world.
-			var world2 = world;
-			world2 = (world < levels.maxWorlds) ? world2 + 1 : world2;
+			var nextWorld = (world < levels.maxWorlds) ? world + 1 : world;
 
 			// Check if the world is unlocked if not return to the map. Else move to the next world.
-			if ((!levels.isWorldUnlocked(world2)) || (world == levels.maxWorlds)){
-				PreviewLabs.PlayerPrefs.SetInt("selectedWorld", world2);
+			if ((!levels.isWorldUnlocked(nextWorld)) || (world == levels.maxWorlds)){
+				PreviewLabs.PlayerPrefs.SetInt("selectedWorld", nextWorld);
 				StartCoroutine( "FadeOutAndLoadMap" );
 
 				return;
 			}
 
-			FlurryAndroid.logEvent("PLAYLEVEL_"+world2+"-1", false);
-			StartCoroutine(FadeOutAndLoadLevel("World"+world2+"_Level1"));
+			FlurryAndroid.logEvent("PLAYLEVEL_"+nextWorld+"-1", false);
+			StartCoroutine(FadeOutAndLoadLevel("World"+nextWorld+"_Level1"));
 		} else {
 			FlurryAndroid.logEvent("PLAYLEVEL_"+world+"-"+(level+1), false);
 			StartCoroutine(FadeOutAndLoadLevel("World"+world+"_Level"+(level + 1)));
@@ -973,17 +970,11 @@ public class GameMainScript : MonoBehaviour
 		}
 
 		// Pass the touchscreen input to the player
-		PlayerMouseScript.leftPressed = LeftDown
-			? true 
-			: false;
+		PlayerMouseScript.leftPressed = LeftDown;
 
-		PlayerMouseScript.rightPressed = RightDown
-			? true 
-			: false;
+		PlayerMouseScript.rightPressed = RightDown;
 
-		PlayerMouseScript.upPressed = UpDown
-			? true 
-			: false;
+		PlayerMouseScript.upPressed = UpDown;
 	
 	}
 
