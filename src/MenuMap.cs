@@ -272,11 +272,11 @@ public class MenuMap : MonoBehaviour {
 	}
 	
 	void detectedSwipe(UISwipeDetector sender, SwipeDirection direction){
-		if(!levelMenuOpen && direction+"" == "Left" && currentWorld < maxWorlds && !mapStillMoving){
+		if(!levelMenuOpen && direction == SwipeDirection.Left && currentWorld < maxWorlds && !mapStillMoving){
 			audio.PlayOneShot(soundSlide, settingsVolumeSound);
 			changeMap(currentWorld+1);
 			FlurryAndroid.logEvent("SWIPE_TO_RIGHT");
-		}else if(!levelMenuOpen && direction+"" == "Right" && currentWorld > firstWorld && !mapStillMoving){
+		}else if(!levelMenuOpen && direction == SwipeDirection.Right && currentWorld > firstWorld && !mapStillMoving){
 			audio.PlayOneShot(soundSlide, settingsVolumeSound);
 			changeMap(currentWorld-1);
 			FlurryAndroid.logEvent("SWIPE_TO_LEFT");
@@ -755,7 +755,7 @@ public class MenuMap : MonoBehaviour {
 			
 			string textLevelTime = "";
 			if(levelTime > 0){
-				textLevelTime = ((int)(levelTime/60))+":";
+				textLevelTime = levelTime/60+":";
 				int timeLeft = levelTime%60;
 				if(timeLeft < 10){
 					textLevelTime += "0"+timeLeft;
@@ -775,7 +775,7 @@ public class MenuMap : MonoBehaviour {
 				textTime.localPosition.y, textCoins.position.z);
 			
 			
-			string textLevelTimeTarget = ((int)(currentLevel.targetTime/60))+":";
+			string textLevelTimeTarget = currentLevel.targetTime/60+":";
 			int targetTimeLeft = currentLevel.targetTime%60;
 			if(targetTimeLeft < 10){
 				textLevelTimeTarget += "0"+targetTimeLeft;
