@@ -42,9 +42,8 @@ public class BeamSpecialScript : MonoBehaviour {
 
 	void Update () {
 		
-		Transform tempTransform;
 		// Requires a parent; without one every movement branch throws.
-		tempTransform = transform.parent;
+		Transform parent = transform.parent;
 	
 		
 		if(allowmove == true)
@@ -57,18 +56,18 @@ public class BeamSpecialScript : MonoBehaviour {
 				if(moveDirection >= 0){
 					// The vertical branch checks the parent's position, while the horizontal and
 					// diagonal branches check this object's own position.
-					if(tempTransform.transform.position.y >= moveEnd.y){  // checks end position
+					if(parent.position.y >= moveEnd.y){  // checks end position
 						moveDirection = -1;                  // reverses direction
 			        }
 				}else if(moveDirection < 0){
-					if(tempTransform.transform.position.y <= moveStart.y){ // checks start position
+					if(parent.position.y <= moveStart.y){ // checks start position
 						moveDirection = 1;                   // reverses direction
 			        }
 				}
 				
 				// The parent is moved in its local space, and this object and any parented player
 				// follow it.
-				tempTransform.transform.Translate(moveAmount);
+				parent.Translate(moveAmount);
 			}
 			else if(moveEnd.y == moveStart.y) // movement along the x axis
 			{
@@ -83,7 +82,7 @@ public class BeamSpecialScript : MonoBehaviour {
 			        }
 				}
 				
-				tempTransform.transform.Translate(moveAmount);
+				parent.Translate(moveAmount);
 			}
 			else // movement along the x-y axis
 			{
@@ -103,7 +102,7 @@ public class BeamSpecialScript : MonoBehaviour {
 			        }
 				}
 				
-				tempTransform.transform.Translate(moveAmount);
+				parent.Translate(moveAmount);
 			}
 		}
 	}

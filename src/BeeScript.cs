@@ -53,10 +53,10 @@ public class BeeScript : MonoBehaviour {
 			// floatSpeed is the period in seconds of one up-and-down cycle.
 			float cycle = Time.time / floatSpeed * 2 * Mathf.PI;
 			
-			float f1 = Mathf.Cos(cycle) * floatAmplitude;
+			float verticalSpeed = Mathf.Cos(cycle) * floatAmplitude;
 			
 			// Per-frame values are scaled to 60 fps, so flySpeed 0.2 moves 12 units per second.
-			transform.position = new Vector3(transform.position.x + flySpeed * flyDirection * Time.deltaTime * 60.0f, transform.position.y + f1 * Time.deltaTime * 60.0f, transform.position.z);
+			transform.position = new Vector3(transform.position.x + flySpeed * flyDirection * Time.deltaTime * 60.0f, transform.position.y + verticalSpeed * Time.deltaTime * 60.0f, transform.position.z);
 		
 			if(flyDirection == -1){
 				if(transform.position.x < diePosition){

@@ -13,15 +13,13 @@ public class BlockHitAreaScript : MonoBehaviour {
 	{
 		if(other.gameObject.tag == "player1")
 		{
-			Transform tempTransform;
-			
-			tempTransform = transform.parent;
+			Transform block = transform.parent;
 			
 			// The clip plays at a point that is independent of the block, so it keeps sounding
 			// after the Destroy below.
-			AudioSource.PlayClipAtPoint(soundBreak, tempTransform.transform.position);
+			AudioSource.PlayClipAtPoint(soundBreak, block.position);
 			tempParticle = Instantiate(tileParticle, transform.position, transform.rotation) as Transform;
-			Destroy(tempTransform.gameObject);
+			Destroy(block.gameObject);
 		}
 	}
 }

@@ -98,7 +98,7 @@ public class BoxMachineScript : MonoBehaviour {
 				
 		            // Random.Range with ints excludes the upper bound, so every entry can be
 		            // chosen and an empty array throws.
-		            machineBox = Instantiate(machineObjects[Random.Range(0, machineObjects.Length)], new Vector3(transform.position.x, transform.position.y, transform.position.z), transform.rotation) as Transform;
+		            machineBox = Instantiate(machineObjects[Random.Range(0, machineObjects.Length)], transform.position, transform.rotation) as Transform;
 		            // horizontal 1 pushes right, any other positive value pushes left, and 0 or
 		            // below adds no push.
 		            if(horizontal > 0)

@@ -19,16 +19,15 @@ public class BreakingRockScript : MonoBehaviour {
 	{
 		if(other.gameObject.tag == "player1")
 		{
-			Transform tempTransform;
-			tempTransform = transform.parent;
+			Transform rock = transform.parent;
 			
 			// Every player1 collider must have PlayerMouseScript, otherwise this throws.
 			PlayerMouseScript mouse = other.GetComponent<PlayerMouseScript>();
 			
 			if(mouse.currentlyDashing == true)
 			{
-				AudioSource.PlayClipAtPoint(soundBreak, tempTransform.transform.position);
-				Destroy(tempTransform.gameObject);
+				AudioSource.PlayClipAtPoint(soundBreak, rock.position);
+				Destroy(rock.gameObject);
 				// The particles still spawn because Destroy takes effect only at the end of the
 				// frame.
 				tempParticle = Instantiate(rockParticle, transform.position, transform.rotation) as Transform;

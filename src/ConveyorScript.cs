@@ -12,7 +12,7 @@ public class ConveyorScript : MonoBehaviour {
 	private Transform wheelLeft;
 	private Transform wheelRight;
 
-	private ConveyorHitAreaScript conveyorAnimation;
+	private ConveyorHitAreaScript hitAreaScript;
 	private TextureOffsetScript beltScript;
 	private RotationScript wheelLeftScript;
 	private RotationScript wheelRightScript;
@@ -27,8 +27,8 @@ public class ConveyorScript : MonoBehaviour {
 		// Assignment inside the test: the push is set only when a HitArea child exists.
 		if(hitArea = transform.FindChild("HitArea"))
 		{
-			conveyorAnimation = hitArea.gameObject.GetComponent<ConveyorHitAreaScript>();
-			conveyorAnimation.setValues(direction, speed);
+			hitAreaScript = hitArea.gameObject.GetComponent<ConveyorHitAreaScript>();
+			hitAreaScript.setValues(direction, speed);
 		}
 		
 		beltScript = belt.gameObject.GetComponent<TextureOffsetScript>();
@@ -39,10 +39,10 @@ public class ConveyorScript : MonoBehaviour {
 		wheelLeftScript = wheelLeft.gameObject.GetComponent<RotationScript>();
 		wheelLeftScript.speed = speed*100;
 		// Any direction other than 1 reverses the wheels, matching the hit area's left push.
-		wheelLeftScript.reverse = direction==1?false:true;
+		wheelLeftScript.reverse = direction != 1;
 
 		wheelRightScript = wheelRight.gameObject.GetComponent<RotationScript>();
 		wheelRightScript.speed = speed*100;
-		wheelRightScript.reverse = direction==1?false:true;
+		wheelRightScript.reverse = direction != 1;
     }
 }

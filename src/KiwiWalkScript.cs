@@ -36,7 +36,7 @@ public class KiwiWalkScript : MonoBehaviour {
 			RaycastHit hit;
 			
 			//move along the curved ground
-			if(Physics.Raycast (new Vector3(transform.position.x, transform.position.y, transform.position.z), dir, out hit)) {
+			if(Physics.Raycast (transform.position, dir, out hit)) {
 					float distanceToTheGround = hit.distance;
 				
 					// Rotate the object so that the y-axis follows the normal of the terrain

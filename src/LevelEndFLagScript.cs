@@ -9,7 +9,7 @@ public class LevelEndFLagScript : MonoBehaviour
 	/// Gear speed in degrees per second. It drops by one each frame, so it stops after 400 frames,
 	/// about 6.7 s at 60 fps.
 	/// </summary>
-	private int flagRiseSpeed = 400;
+	private int gearSpeed = 400;
 	private bool playerHitFound;
 	
 	public AudioClip SoundVictory;
@@ -29,10 +29,10 @@ public class LevelEndFLagScript : MonoBehaviour
 	//---------------------------------------------------------------
 	void Update () 
 	{
-		if (playerHitFound && flagRiseSpeed > 0)
+		if (playerHitFound && gearSpeed > 0)
 		{
-			flagRiseSpeed--;
-			gear.transform.Rotate(new Vector3(0,0,Time.deltaTime*-flagRiseSpeed));
+			gearSpeed--;
+			gear.transform.Rotate(new Vector3(0,0,Time.deltaTime*-gearSpeed));
 		}
 	}
 	

@@ -21,7 +21,7 @@ public class PressScript : MonoBehaviour {
 	bool movingUp = false;
 	bool movingDown = false;
 	
-	Transform obj;
+	Transform pressObject;
 	
 	bool playerKilled;
 	
@@ -29,7 +29,7 @@ public class PressScript : MonoBehaviour {
 	void Start () {
 		// The press waits waitUpTime, then starts moving down.
 		StartCoroutine("WaitUp");
-		obj = transform.parent.Find("pressObject");
+		pressObject = transform.parent.Find("pressObject");
 		
 		
 	}
@@ -59,7 +59,7 @@ public class PressScript : MonoBehaviour {
 		}
 		
 		// The visible press object follows this transform only on y.
-		obj.position = new Vector3(obj.position.x, transform.position.y, obj.position.z);
+		pressObject.position = new Vector3(pressObject.position.x, transform.position.y, pressObject.position.z);
 		
 		
 		//angajar o bala na cabeca do player quando o slider esta em baixo

@@ -4,7 +4,6 @@ public class RollingLogScript : MonoBehaviour {
 
 	private Transform mouse;
 	public Transform orginalPos;
-	private Transform logPos;
 	
 	
 	private void Start() 
@@ -19,11 +18,10 @@ public class RollingLogScript : MonoBehaviour {
 		if(other.gameObject.tag == "player1")
 		{
 			mouse = other.gameObject.transform;
-			logPos = transform;
 			print("osuu osuu!");
 			Vector3 desiredPosition;
-			desiredPosition= logPos.transform.position;
-			desiredPosition.y = (logPos.transform.position.y)-1;
+			desiredPosition= transform.position;
+			desiredPosition.y = transform.position.y-1;
 			print("haluttu positio: " + desiredPosition);
 			if(mouse.position.y >= desiredPosition.y)
 			{

@@ -8,7 +8,7 @@ public class StomperDeathZoneScript : MonoBehaviour {
 	
 	bool goingDown = true;
 	
-	public void isGoingDown(bool directionDown) {
+	public void setGoingDown(bool directionDown) {
 		goingDown = directionDown;
 	}
 	

@@ -74,8 +74,8 @@ public class StomperScript : MonoBehaviour {
 					goingDown = false;
 					
 					// Both zones are told the new direction so only the correct one can arm.
-					deathZoneUpScript.isGoingDown(false);
-					deathZoneDownScript.isGoingDown(false);
+					deathZoneUpScript.setGoingDown(false);
+					deathZoneDownScript.setGoingDown(false);
 					
 				}
 			
@@ -92,8 +92,8 @@ public class StomperScript : MonoBehaviour {
 					
 					goingDown = true;
 					
-					deathZoneUpScript.isGoingDown(true);
-					deathZoneDownScript.isGoingDown(true);
+					deathZoneUpScript.setGoingDown(true);
+					deathZoneDownScript.setGoingDown(true);
 					
 					
 				}
