@@ -21,6 +21,6 @@ public class SwingScript : MonoBehaviour
 		phi = (Time.time-startTime) / swingDuration * 2.0f * Mathf.PI;
 		amplitude = Mathf.Cos(phi);
 		// With 50 fixed steps a second, 30° over 5 s swings about ±24°.
-		transform.Rotate(Vector3.forward*0.02f*(swingAngle*amplitude));
+		transform.Rotate(Vector3.forward*Time.fixedDeltaTime*(swingAngle*amplitude));
 	}
 }
