@@ -67,7 +67,7 @@ public class PressScript : MonoBehaviour {
 		if(hitDown.collider != null) {
 			
 			// Solid non-player geometry within 2 units below means the press is about to close.
-			if(hitDown.collider.isTrigger == false && hitDown.collider.gameObject.tag != "player1") {
+			if(hitDown.collider.isTrigger == false) {
 				if(hitDown.distance < 2) {
 					
 					
@@ -89,7 +89,7 @@ public class PressScript : MonoBehaviour {
 		hitUp = NearestPastPlayer(Vector3.up);
 		if(hitUp.collider != null) {
 			
-			if(hitUp.collider.isTrigger == false && hitUp.collider.gameObject.tag != "player1") {
+			if(hitUp.collider.isTrigger == false) {
 				if(hitUp.distance < 2) {
 					
 					
